@@ -56,8 +56,9 @@ namespace hashverify
 					lblStatus.Text = "Calculating Hash ";
 					txtMD5.Text = "";
 					txtSHA1.Text = "";
-					// A new worker is made on each click, so a second click while one is still
-					// hashing starts another run over the same boxes.
+					// A new worker is made on each click; Compute and the check boxes stay disabled
+					// until it completes, so only one run goes at a time.
+					btnCompute.Enabled = chkComputeMD5.Enabled = chkComputeSHA1.Enabled = false;
 					bwComputeHash = new BackgroundWorker();
 					bwComputeHash.DoWork += bwComputeHash_DoWork;
 					bwComputeHash.RunWorkerAsync();
@@ -108,10 +109,11 @@ namespace hashverify
 		private void bwComputeHash_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			lblStatus.Text = "Hash complete ";
+			btnCompute.Enabled = chkComputeMD5.Enabled = chkComputeSHA1.Enabled = true;
 			string[] results = (string[])e.Result;
 
-			// The check boxes are read again here, so toggling one during the run changes which
-			// result is shown.
+			// The check boxes are read again here; they were disabled during the run, so they
+			// still name what was computed.
 			if (chkComputeMD5.Checked) {
 				txtMD5.Text = results[0];
 			}

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using hashverify;
@@ -25,6 +24,16 @@ public class frmMainTests
 	static T Find<T>(Form form, string name) where T : Control
 	{
 		return (T)form.Controls.Find(name, true).Single();
+	}
+
+	static void PumpUntil(Func<bool> done)
+	{
+		Stopwatch sw = Stopwatch.StartNew();
+		while (!done()) {
+			Assert.True(sw.Elapsed < TimeSpan.FromSeconds(20), "timed out");
+			Application.DoEvents();
+			Thread.Sleep(10);
+		}
 	}
 
 	static string WriteFile(string text)
@@ -68,6 +77,61 @@ public class frmMainTests
 			AnswerDialog(WriteFile("other"), "Cancel");
 			Find<Button>(form, "btnChoose").PerformClick();
 			Assert.Equal(path, txtFile.Text);
+		}
+	}
+
+	[Fact]
+	public void ComputeShowsBothDigestsAndLocksTheInputsWhileItRuns()
+	{
+		using (frmMain form = Open()) {
+			Button btnCompute = Find<Button>(form, "btnCompute");
+			CheckBox chkComputeMD5 = Find<CheckBox>(form, "chkComputeMD5");
+			CheckBox chkComputeSHA1 = Find<CheckBox>(form, "chkComputeSHA1");
+			Label lblStatus = Find<Label>(form, "lblStatus");
+			Find<TextBox>(form, "txtFile").Text = WriteFile("abc");
+
+			btnCompute.PerformClick();
+			Assert.False(btnCompute.Enabled || chkComputeMD5.Enabled || chkComputeSHA1.Enabled);
+			PumpUntil(() => lblStatus.Text != "Calculating Hash ");
+
+			Assert.Equal("Hash complete ", lblStatus.Text);
+			Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Find<TextBox>(form, "txtMD5").Text);
+			Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", Find<TextBox>(form, "txtSHA1").Text);
+			Assert.True(btnCompute.Enabled && chkComputeMD5.Enabled && chkComputeSHA1.Enabled);
+		}
+	}
+
+	[Fact]
+	public void ComputeWithMD5AloneLeavesTheSHA1BoxEmpty()
+	{
+		using (frmMain form = Open()) {
+			Label lblStatus = Find<Label>(form, "lblStatus");
+			Find<TextBox>(form, "txtFile").Text = WriteFile("abc");
+			Find<CheckBox>(form, "chkComputeSHA1").Checked = false;
+
+			Find<Button>(form, "btnCompute").PerformClick();
+			PumpUntil(() => lblStatus.Text != "Calculating Hash ");
+
+			Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Find<TextBox>(form, "txtMD5").Text);
+			Assert.Equal("", Find<TextBox>(form, "txtSHA1").Text);
+		}
+	}
+
+	[Fact]
+	public void ComputeAsksForAFileAndThenForAnAlgorithm()
+	{
+		using (frmMain form = Open()) {
+			Button btnCompute = Find<Button>(form, "btnCompute");
+			Label lblStatus = Find<Label>(form, "lblStatus");
+
+			btnCompute.PerformClick();
+			Assert.Equal("Please Choose a File, and then click Compute", lblStatus.Text);
+
+			Find<TextBox>(form, "txtFile").Text = WriteFile("abc");
+			Find<CheckBox>(form, "chkComputeMD5").Checked = false;
+			Find<CheckBox>(form, "chkComputeSHA1").Checked = false;
+			btnCompute.PerformClick();
+			Assert.Equal("Please select MD5 or SHA1 above to calculate a Hash", lblStatus.Text);
 		}
 	}
 }
