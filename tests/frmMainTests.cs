@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using hashverify;
@@ -132,6 +133,30 @@ public class frmMainTests
 			Find<CheckBox>(form, "chkComputeSHA1").Checked = false;
 			btnCompute.PerformClick();
 			Assert.Equal("Please select MD5 or SHA1 above to calculate a Hash", lblStatus.Text);
+		}
+	}
+
+	[Fact]
+	public void HomeLinkStartsTheBrowserOnTheHomeAddress()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+		Directory.CreateDirectory(dir);
+		string opened = Path.Combine(dir, "opened");
+		string recorder = Path.Combine(dir, "iexplore.exe");
+		File.WriteAllText(recorder, "#!/bin/sh\necho \"$1\" > \"" + opened + ".tmp\" && mv \"" + opened + ".tmp\" \"" + opened + "\"\n");
+		Process.Start("chmod", "+x " + recorder).WaitForExit();
+		string path = Environment.GetEnvironmentVariable("PATH");
+		Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+		try {
+			using (frmMain form = Open()) {
+				LinkLabel llHome = Find<LinkLabel>(form, "llHome");
+				typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(llHome, new object[] { new LinkLabelLinkClickedEventArgs(llHome.Links[0]) });
+				PumpUntil(() => File.Exists(opened));
+				Assert.Equal("http://www.hashtools.example/", File.ReadAllText(opened).Trim());
+			}
+		} finally {
+			Environment.SetEnvironmentVariable("PATH", path);
 		}
 	}
 }
