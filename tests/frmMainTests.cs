@@ -55,7 +55,7 @@ public class frmMainTests
 				return;
 			}
 			tmrAnswer.Stop();
-			Control lblFileName = dialog.Controls.Cast<Control>().Single(c => c is Label && c.Text == "File name:");
+			Label lblFileName = dialog.Controls.OfType<Label>().Single(l => l.Text == "File name:");
 			dialog.Controls.OfType<ComboBox>().Single(c => c.Top < lblFileName.Bottom && c.Bottom > lblFileName.Top).Text = path;
 			dialog.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick();
 		};
