@@ -61,7 +61,7 @@ namespace hashverify
 					btnCompute.Enabled = chkComputeMD5.Enabled = chkComputeSHA1.Enabled = false;
 					bwComputeHash = new BackgroundWorker();
 					bwComputeHash.DoWork += bwComputeHash_DoWork;
-					bwComputeHash.RunWorkerAsync();
+					bwComputeHash.RunWorkerAsync(txtFile.Text);
 					bwComputeHash.RunWorkerCompleted += bwComputeHash_RunWorkerCompleted;
 				} else {
 					lblStatus.Text = "Please select MD5 or SHA1 above to calculate a Hash";
@@ -78,10 +78,10 @@ namespace hashverify
 
 			if (chkComputeMD5.Checked) {
 				StringBuilder sb = new StringBuilder();
-				MD5 md5 = MD5.Create();
 				// The file is opened once per algorithm, so it is read twice when both boxes are
 				// checked.
-				using (FileStream fs = File.OpenRead(txtFile.Text)) {
+				using (MD5 md5 = MD5.Create())
+				using (FileStream fs = File.OpenRead((string)e.Argument)) {
 					foreach (byte b in md5.ComputeHash(fs)) {
 						// Two lowercase hex digits per byte, so 16 MD5 bytes give 32 characters
 						// and 20 SHA-1 bytes give 40.
@@ -93,8 +93,8 @@ namespace hashverify
 
 			if (chkComputeSHA1.Checked) {
 				StringBuilder sb = new StringBuilder();
-				SHA1 sha1 = SHA1.Create();
-				using (FileStream fs = File.OpenRead(txtFile.Text)) {
+				using (SHA1 sha1 = SHA1.Create())
+				using (FileStream fs = File.OpenRead((string)e.Argument)) {
 					foreach (byte b in sha1.ComputeHash(fs)) {
 						sb.Append(b.ToString("x2"));
 					}
@@ -108,8 +108,11 @@ namespace hashverify
 
 		private void bwComputeHash_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			lblStatus.Text = "Hash complete ";
+			lblStatus.Text = e.Error == null ? "Hash complete " : e.Error.Message;
 			btnCompute.Enabled = chkComputeMD5.Enabled = chkComputeSHA1.Enabled = true;
+			if (e.Error != null) {
+				return;
+			}
 			string[] results = (string[])e.Result;
 
 			// The check boxes are read again here; they were disabled during the run, so they

@@ -119,7 +119,7 @@ public class frmMainTests
 	}
 
 	[Fact]
-	public void ComputeAsksForAFileAndThenForAnAlgorithm()
+	public void ComputeAsksForAFileThenForAnAlgorithmAndReportsAFileItCannotRead()
 	{
 		using (frmMain form = Open()) {
 			Button btnCompute = Find<Button>(form, "btnCompute");
@@ -133,6 +133,14 @@ public class frmMainTests
 			Find<CheckBox>(form, "chkComputeSHA1").Checked = false;
 			btnCompute.PerformClick();
 			Assert.Equal("Please select MD5 or SHA1 above to calculate a Hash", lblStatus.Text);
+
+			string missing = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Find<TextBox>(form, "txtFile").Text = missing;
+			Find<CheckBox>(form, "chkComputeMD5").Checked = true;
+			btnCompute.PerformClick();
+			PumpUntil(() => lblStatus.Text != "Calculating Hash ");
+			Assert.Contains(missing, lblStatus.Text);
+			Assert.True(btnCompute.Enabled);
 		}
 	}
 
