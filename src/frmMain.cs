@@ -108,11 +108,12 @@ namespace hashverify
 
 		private void bwComputeHash_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			lblStatus.Text = e.Error == null ? "Hash complete " : e.Error.Message;
 			btnCompute.Enabled = chkComputeMD5.Enabled = chkComputeSHA1.Enabled = true;
 			if (e.Error != null) {
+				lblStatus.Text = e.Error.Message;
 				return;
 			}
+			lblStatus.Text = "Hash complete ";
 			string[] results = (string[])e.Result;
 
 			// The check boxes are read again here; they were disabled during the run, so they
