@@ -141,7 +141,7 @@ namespace hashverify
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing) {
-				if ((!(components == null))) {
+				if (components != null) {
 					components.Dispose();
 				}
 			}
