@@ -134,8 +134,6 @@ namespace hashverify
 			} catch (Exception) {
 				return;
 			}
-
-			return;
 		}
 
 		protected override void Dispose(bool disposing)
